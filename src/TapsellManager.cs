@@ -91,7 +91,7 @@ public class TapsellManager : MonoBehaviour
                 {
                     GetComponent<GameManager>().Coin = GetComponent<GameManager>().CoinFake - 18;
                 }
-                GetComponent<GameManager>().Coin += GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame).GetComponent<Levels>().Score;
+                GetComponent<GameManager>().Coin += GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame - 1).GetComponent<Levels>().Score;
                 GlobalVars.CoinGame = GetComponent<GameManager>().Coin;
                 GetComponent<GameManager>().CoinFake = GlobalVars.CoinGame + 18;
                 CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("CoinGame", GetComponent<GameManager>().Coin);
@@ -107,7 +107,7 @@ public class TapsellManager : MonoBehaviour
                 GetComponent<UI_Controller>().PanelReceive_Seke.SetActive(true);
                 GetComponent<UI_Controller>().PanelReceive_Seke.transform
                     .GetChild(1).GetComponent<Text>().text = 
-                    "+"+GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame).GetComponent<Levels>().Score.ToString();
+                    "+"+GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame - 1).GetComponent<Levels>().Score.ToString();
 
                 GameObject.FindGameObjectWithTag("Store_Score").transform.GetChild(0).GetComponent<Text>().text = GlobalVars.CoinGame.ToString();
 
