@@ -93,11 +93,10 @@ public class GameManager : MonoBehaviour
         // on every launch after the first.
         if (ObscuredPrefs.GetBool("ActiveSecond"))
         {
-            GameObject.FindGameObjectWithTag("MainCamera").transform.GetComponent<FindError_Event>().FindError_Print(GlobalVars.LevelGame.ToString());
-
             // Level is read back before Season and Character, because those two are looked up from
             // the LevelsGame child at that index.
             GlobalVars.LevelGame = ObscuredPrefs.GetInt("Level");
+            GameObject.FindGameObjectWithTag("MainCamera").transform.GetComponent<FindError_Event>().FindError_Print(GlobalVars.LevelGame.ToString());
 
             ObscuredPrefs.SetInt("Season", GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame).GetComponent<Levels>().Season);
             ObscuredPrefs.SetInt("Character", GameObject.Find("LevelsGame").transform.GetChild(GlobalVars.LevelGame).GetComponent<Levels>().Character);
