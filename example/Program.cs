@@ -28,7 +28,6 @@ public class Game
     public static Game Launch(string prefsPath)
     {
         EngineLoop.Clear();
-        Debug.Messages.Clear();
         ObscuredPrefs.Path = prefsPath;
         Game game = new Game();
         game.Build();
@@ -53,7 +52,7 @@ public class Game
 
     static string[] Words(string text) => text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 
-    static IEnumerable<GameObject> Children(GameObject parent) =>
+    public static IEnumerable<GameObject> Children(GameObject parent) =>
         Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject);
 
     void Build()

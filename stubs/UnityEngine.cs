@@ -238,7 +238,7 @@ namespace UnityEngine
         /// <summary>The object under the pointer, as the renderer's raycast would find it; set by the host.</summary>
         public static GameObject pointerOver;
 
-        /// <summary>Empties the scene and the clock, for a new launch.</summary>
+        /// <summary>Empties the scene, the clock, the input and the log, for a new launch.</summary>
         public static void Clear()
         {
             objects.Clear(); doomed.Clear(); timers.Clear();
@@ -246,6 +246,7 @@ namespace UnityEngine
             Input.mouseHeld = Input.heldBefore = false;
             Input.touches.Clear();
             Application.platform = RuntimePlatform.WindowsEditor;
+            Debug.Messages.Clear();
         }
 
         public static void Frame(float seconds)

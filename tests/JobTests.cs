@@ -48,9 +48,6 @@ public class JobTests
         game.Do("wait 6");
     }
 
-    static GameObject[] Children(GameObject parent) =>
-        Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject).ToArray();
-
     static string ReceivedCoins(Game game) => game.UI.PanelReceive_Seke.transform.GetChild(1).GetComponent<Text>().text;
 
     [Fact]
@@ -92,7 +89,7 @@ public class JobTests
 
         Assert.Contains("coins: 280\nrow 1: better late\nrow 2: ____ ____\n", screen);
         Assert.True(game.Manager.PlatBTN3.activeSelf);
-        Assert.Equal(new[] { "ever", "never", "than" }, Children(game.Manager.PlatBTN3).Select(b => b.GetComponent<BTN_Keyboard>().Character).OrderBy(w => w));
+        Assert.Equal(new[] { "ever", "never", "than" }, Game.Children(game.Manager.PlatBTN3).Select(b => b.GetComponent<BTN_Keyboard>().Character).OrderBy(w => w));
         Assert.True(game.Manager.PanelHelpGame.activeSelf && game.Manager.PanelHelpGame.transform.GetChild(2).gameObject.activeSelf);
 
         // Blanks first, on a plate of four.
@@ -118,7 +115,7 @@ public class JobTests
         string screen = Choose(game, "catches", "the", "catches", "fish");
 
         Assert.Contains("answer: catches the fish\n", screen);
-        DrawLine[] lines = Children(GameObject.Find("DrawPanel")).Select(l => l.GetComponent<DrawLine>()).ToArray();
+        DrawLine[] lines = Game.Children(GameObject.Find("DrawPanel")).Select(l => l.GetComponent<DrawLine>()).ToArray();
         Assert.Equal(3, lines.Length);
         Assert.Equal(new[] { false, false, true }, lines.Select(l => l.act));
         Vector2 the = game.Manager.BTN.First(b => b.GetComponent<BTN_Keyboard>().Character == "the").transform.position;
@@ -138,7 +135,7 @@ public class JobTests
 
         Choose(game, "than", "never");
         Assert.Contains("row 2: than never\n", game.Do("release"));
-        Assert.Empty(Children(GameObject.Find("DrawPanel")));
+        Assert.Empty(Game.Children(GameObject.Find("DrawPanel")));
         string screen = game.Do("wait 6");
         Assert.Contains("win page: better late than never | Character1 ", screen);
         Assert.Equal(300, game.Manager.Coin);
