@@ -235,8 +235,9 @@ public class GameManager : MonoBehaviour
             else
             if (Application.platform == RuntimePlatform.Android)
             {
-                // GetTouch(0) is called on every Android frame during play, so at least one touch
-                // must be active here.
+                // A frame with no finger on the screen has no touch to read.
+                if (Input.touchCount == 0)
+                    return;
                 Touch Cell = Input.GetTouch(0);
 
                 if (Cell.phase == TouchPhase.Began)

@@ -14,7 +14,7 @@ public class Line : MonoBehaviour
         if (Input.GetMouseButton(0) && GlobalVars.PlayMode)
         {
             MousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (SavePos.Count > 1)
+            if (SavePos.Count > 0)
             {
                 if (Vector3.Distance(MousePos, SavePos[SavePos.Count - 1]) > 0.3f)
                 {

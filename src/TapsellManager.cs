@@ -11,6 +11,8 @@ public class TapsellManager : MonoBehaviour
     const string ZoneID_Banner = "YOUR_BANNER_ZONE_ID";
     const string ZoneID_Banner_Temporary = "YOUR_INTERSTITIAL_ZONE_ID";
     private static string _responseId = "YOUR_TAPSELLPLUS_KEY";
+    private static string _bannerResponseId;
+    private static string _interstitialResponseId;
     public Text ErrorText;
 
     void Start()
@@ -125,12 +127,12 @@ public class TapsellManager : MonoBehaviour
         TapsellPlus.RequestStandardBannerAd(ZoneID_Banner, 1, (tapsellPlusAdModel) =>
         {
             Debug.Log("on response " + tapsellPlusAdModel.responseId);
-            _responseId = tapsellPlusAdModel.responseId;
+            _bannerResponseId = tapsellPlusAdModel.responseId;
         }, error => Debug.Log("Error " + error.message));
     }
     public void Show_Banner()
     {
-        TapsellPlus.ShowStandardBannerAd(_responseId, 2, 5, (tapsellPlusAdModel) =>
+        TapsellPlus.ShowStandardBannerAd(_bannerResponseId, 2, 5, (tapsellPlusAdModel) =>
         {
             Debug.Log("onOpenAd " + tapsellPlusAdModel.zoneId);
         }, (error) =>
@@ -143,12 +145,12 @@ public class TapsellManager : MonoBehaviour
         TapsellPlus.RequestInterstitialAd(ZoneID_Banner_Temporary, (tapsellPlusAdModel) =>
         {
             Debug.Log("on response " + tapsellPlusAdModel.responseId);
-            _responseId = tapsellPlusAdModel.responseId;
+            _interstitialResponseId = tapsellPlusAdModel.responseId;
         }, error => Debug.Log("Error " + error.message));
     }
     public void Show_Banner_2()
     {
-        TapsellPlus.ShowInterstitialAd(_responseId, (tapsellPlusAdModel) =>
+        TapsellPlus.ShowInterstitialAd(_interstitialResponseId, (tapsellPlusAdModel) =>
         {
             Debug.Log("onOpenAd " + tapsellPlusAdModel.zoneId);
         }, (tapsellPlusAdModel) =>
@@ -169,6 +171,6 @@ public class TapsellManager : MonoBehaviour
     }
     public void Destroy()
     {
-        TapsellPlus.DestroyStandardBannerAd(_responseId);
+        TapsellPlus.DestroyStandardBannerAd(_bannerResponseId);
     }
 }

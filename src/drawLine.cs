@@ -44,8 +44,8 @@ public class DrawLine : MonoBehaviour
                     // give 50; the y scale is kept.
                     GetComponent<RectTransform>().localScale = new Vector2(Vector2.Distance(CurrentPos, firstPos), transform.localScale.y);
                 }
-                // Only Ended removes the line.
-                if (touch.phase == TouchPhase.Ended)
+                // Ended, or a touch the system canceled, removes the line.
+                if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                 {
                     act = false;
                     Destroy(gameObject);

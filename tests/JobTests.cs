@@ -266,7 +266,8 @@ public class JobTests
     {
         Game game = Launch();
         Application.platform = RuntimePlatform.Android;
-        Open(game, 0);
+        // Frames with no finger on the screen pass without a fault.
+        Assert.DoesNotContain("Exception", Open(game, 0));
 
         Touch(game, TouchPhase.Began, "never");
         Touch(game, TouchPhase.Moved, "than");
