@@ -39,16 +39,16 @@ public class BTN_Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
             Sent = true;
             GameObject.Find("GameManager").GetComponent<GameManager>().GetChar(Character);
 
-            GameObject Line_CV = Instantiate(Line_Prefab, transform.position, Quaternion.identity);
-            Line_CV.transform.SetParent(GameObject.Find("DrawPanel").transform, true);
-            Line_CV.GetComponent<DrawLine>().firstPos = transform.position;
+            GameObject Line_Clone = Instantiate(Line_Prefab, transform.position, Quaternion.identity);
+            Line_Clone.transform.SetParent(GameObject.Find("DrawPanel").transform, true);
+            Line_Clone.GetComponent<DrawLine>().firstPos = transform.position;
 
             if (GlobalVars.CurrentLine != null)
             {
                 GlobalVars.CurrentLine.GetComponent<DrawLine>().fix(transform.position);
                 GlobalVars.CurrentLine.GetComponent<DrawLine>().act = false;
             }
-            GlobalVars.CurrentLine = Line_CV;
+            GlobalVars.CurrentLine = Line_Clone;
         }
     }
 }

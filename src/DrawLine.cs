@@ -37,9 +37,9 @@ public class DrawLine : MonoBehaviour
                 {
                     RectTransformUtility.ScreenPointToLocalPointInRectangle(myCanvas.transform as RectTransform, touch.position, myCanvas.worldCamera, out current_pos);
                     CurrentPos = current_pos;
-                    Vector2 mywv = (Vector2)Camera.main.ScreenToWorldPoint(CurrentPos) - (Vector2)Camera.main.ScreenToWorldPoint(firstPos);
+                    Vector2 direction = (Vector2)Camera.main.ScreenToWorldPoint(CurrentPos) - (Vector2)Camera.main.ScreenToWorldPoint(firstPos);
                     // FromToRotation uses only direction, so the ×10 does not change the angle.
-                    transform.rotation = Quaternion.FromToRotation(Vector3.right * 10, mywv);
+                    transform.rotation = Quaternion.FromToRotation(Vector3.right * 10, direction);
                     // The x scale equals the distance, e.g. firstPos (0,0) and CurrentPos (30,40)
                     // give 50; the y scale is kept.
                     GetComponent<RectTransform>().localScale = new Vector2(Vector2.Distance(CurrentPos, firstPos), transform.localScale.y);
@@ -57,8 +57,8 @@ public class DrawLine : MonoBehaviour
                 {
                     RectTransformUtility.ScreenPointToLocalPointInRectangle(myCanvas.transform as RectTransform, Input.mousePosition, myCanvas.worldCamera, out current_pos);
                     CurrentPos = current_pos;
-                    Vector2 mywv = (Vector2)Camera.main.ScreenToWorldPoint(CurrentPos) - (Vector2)Camera.main.ScreenToWorldPoint(firstPos);
-                    transform.rotation = Quaternion.FromToRotation(Vector3.right * 10, mywv);
+                    Vector2 direction = (Vector2)Camera.main.ScreenToWorldPoint(CurrentPos) - (Vector2)Camera.main.ScreenToWorldPoint(firstPos);
+                    transform.rotation = Quaternion.FromToRotation(Vector3.right * 10, direction);
                     GetComponent<RectTransform>().localScale = new Vector2(Vector2.Distance(CurrentPos, firstPos), transform.localScale.y);
                 }
                 if (Input.GetMouseButtonUp(0))
@@ -71,8 +71,8 @@ public class DrawLine : MonoBehaviour
     }
     public void fix(Vector2 end)
     {
-        Vector2 mywv = (Vector2)Camera.main.ScreenToWorldPoint(end) - (Vector2)Camera.main.ScreenToWorldPoint(GetComponent<RectTransform>().localPosition);
-        transform.rotation = Quaternion.FromToRotation(Vector3.right, mywv);
+        Vector2 direction = (Vector2)Camera.main.ScreenToWorldPoint(end) - (Vector2)Camera.main.ScreenToWorldPoint(GetComponent<RectTransform>().localPosition);
+        transform.rotation = Quaternion.FromToRotation(Vector3.right, direction);
         // The Vector3 localPosition becomes a Vector2 here, so its z is ignored.
         GetComponent<RectTransform>().localScale = new Vector2(Vector2.Distance(end, GetComponent<RectTransform>().localPosition), transform.localScale.y);
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class GameManager : MonoBehaviour
 {
-    #region PubilcReference
+    #region PublicReference
     public int Coin;
     public int CoinFake;
 
@@ -238,9 +238,9 @@ public class GameManager : MonoBehaviour
                 // A frame with no finger on the screen has no touch to read.
                 if (Input.touchCount == 0)
                     return;
-                Touch Cell = Input.GetTouch(0);
+                Touch FirstTouch = Input.GetTouch(0);
 
-                if (Cell.phase == TouchPhase.Began)
+                if (FirstTouch.phase == TouchPhase.Began)
                 {
                     ClaerAnswer();
 
@@ -251,7 +251,7 @@ public class GameManager : MonoBehaviour
 
                 }
 
-                if (Cell.phase == TouchPhase.Ended)
+                if (FirstTouch.phase == TouchPhase.Ended)
                 {
                     Counter = 0;
 
@@ -514,14 +514,14 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public GameObject RandomBTN()
     {
-        int RNd = Random.Range(0, BTN.Length);
+        int RandomIndex = Random.Range(0, BTN.Length);
 
-        while (BTN[RNd].GetComponent<BTN_Keyboard>().Character != "")
+        while (BTN[RandomIndex].GetComponent<BTN_Keyboard>().Character != "")
         {
-            RNd = Random.Range(0, BTN.Length);
+            RandomIndex = Random.Range(0, BTN.Length);
         }
 
-        return BTN[RNd];
+        return BTN[RandomIndex];
     }
 
 
@@ -534,11 +534,11 @@ public class GameManager : MonoBehaviour
     {
         GetAnswer[Counter] = Get.ToString();
 
-        GameObject Text_CV = Instantiate(Text_Answer, transform.position, Quaternion.identity);
-        Text_CV.transform.SetParent(Grid_GameAnswer.transform, false);
+        GameObject Text_Clone = Instantiate(Text_Answer, transform.position, Quaternion.identity);
+        Text_Clone.transform.SetParent(Grid_GameAnswer.transform, false);
 
-        Text_CV.transform.SetSiblingIndex(0);
-        Text_CV.GetComponent<RTLTMPro.RTLTextMeshPro>().text = Get;
+        Text_Clone.transform.SetSiblingIndex(0);
+        Text_Clone.GetComponent<RTLTMPro.RTLTextMeshPro>().text = Get;
 
         // Counter may reach BTN.Length, which is past the end of GetAnswer, so only a release that
         // resets Counter keeps the next write in range.
@@ -622,8 +622,8 @@ public class GameManager : MonoBehaviour
             {
                 if (counter > 0)
                 {
-                    Touch TC = Input.GetTouch(0);
-                    if (TC.phase == TouchPhase.Ended)
+                    Touch FirstTouch = Input.GetTouch(0);
+                    if (FirstTouch.phase == TouchPhase.Ended)
                     {
                         // A wrong answer is cleared after 0.7 seconds. The long repeat interval
                         // does not matter because ClaerAnswer cancels its own invoke.

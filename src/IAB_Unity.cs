@@ -69,10 +69,10 @@ public class IAB_Unity : MonoBehaviour
         }
     }
 
-    void SetCoin(int IdPurchase)
+    void SetCoin(int CoinAmount)
     {
-        GlobalVars.CoinGame += IdPurchase;
-        Seke = IdPurchase;
+        GlobalVars.CoinGame += CoinAmount;
+        Seke = CoinAmount;
         ObscuredPrefs.SetInt("CoinGame", GlobalVars.CoinGame);
         ObscuredPrefs.Save();
         GameObject.Find("GameManager").GetComponent<GameManager>().Coin = GlobalVars.CoinGame;

@@ -9,7 +9,7 @@ public class TapsellManager : MonoBehaviour
     private string TAPSELLPLUS_KEY = "YOUR_TAPSELLPLUS_KEY";
     const string ZoneID = "YOUR_REWARDED_ZONE_ID";
     const string ZoneID_Banner = "YOUR_BANNER_ZONE_ID";
-    const string ZoneID_Banner_Temporary = "YOUR_INTERSTITIAL_ZONE_ID";
+    const string ZoneID_Interstitial = "YOUR_INTERSTITIAL_ZONE_ID";
     private static string _responseId = "YOUR_TAPSELLPLUS_KEY";
     private static string _bannerResponseId;
     private static string _interstitialResponseId;
@@ -142,7 +142,7 @@ public class TapsellManager : MonoBehaviour
     }
     public void Request_Banner_2()
     {
-        TapsellPlus.RequestInterstitialAd(ZoneID_Banner_Temporary, (tapsellPlusAdModel) =>
+        TapsellPlus.RequestInterstitialAd(ZoneID_Interstitial, (tapsellPlusAdModel) =>
         {
             Debug.Log("on response " + tapsellPlusAdModel.responseId);
             _interstitialResponseId = tapsellPlusAdModel.responseId;
