@@ -216,9 +216,9 @@ public class GameManager : MonoBehaviour
                     // then resets Counter and checks the assembled answer.
                     ClaerAnswer();
 
-                    if (GameObject.FindGameObjectWithTag("OptionBTN").gameObject.activeInHierarchy)
+                    if (GameObject.FindGameObjectWithTag("OptionBTN").activeInHierarchy)
                     {
-                        if (GameObject.FindGameObjectWithTag("OptionBTN").transform.GetChild(0).transform.localScale.y > 0)
+                        if (GameObject.FindGameObjectWithTag("OptionBTN").transform.GetChild(0).localScale.y > 0)
                         {
                             GetComponent<UI_Controller>().OptionBTN();
                         }
@@ -244,7 +244,7 @@ public class GameManager : MonoBehaviour
                 {
                     ClaerAnswer();
 
-                    if (GameObject.FindGameObjectWithTag("OptionBTN").transform.GetChild(0).transform.localScale.y > 0)
+                    if (GameObject.FindGameObjectWithTag("OptionBTN").transform.GetChild(0).localScale.y > 0)
                     {
                         GetComponent<UI_Controller>().OptionBTN();
                     }
@@ -287,12 +287,9 @@ public class GameManager : MonoBehaviour
             LevelGame = GameObject.Find("LevelsGame").transform.GetChild(num).gameObject;
 
             Transform Obj = LevelGame.transform;
-            // The arrays are taken from the Levels component itself, so the new arrays made just
-            // before are replaced and writes to Answer change the level data.
-            Answer = new string[Obj.GetComponent<Levels>().SiniWord.Length];
+            // The arrays are the Levels component's own, so writes to Answer change the level data.
             Answer = Obj.GetComponent<Levels>().SiniWord;
 
-            Incorrect = new string[Obj.GetComponent<Levels>().incorrect.Length];
             Incorrect = Obj.GetComponent<Levels>().incorrect;
 
             StartLevelBTN();
@@ -406,7 +403,6 @@ public class GameManager : MonoBehaviour
 
         // The keyboard holds the correct words followed by the wrong ones. Only totals of 3 to 6
         // pick a plate; any other total leaves BTN from the previous level.
-        F = new string[Answer.Length + Incorrect.Length];
         F = Answer.Concat(Incorrect).ToArray();
 
         switch (F.Length)
@@ -532,7 +528,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void GetChar(string Get)
     {
-        GetAnswer[Counter] = Get.ToString();
+        GetAnswer[Counter] = Get;
 
         GameObject Text_Clone = Instantiate(Text_Answer, transform.position, Quaternion.identity);
         Text_Clone.transform.SetParent(Grid_GameAnswer.transform, false);
@@ -717,7 +713,7 @@ public class GameManager : MonoBehaviour
         // CharacterGame is 1-based here and is read before the level advances below, so the win
         // page shows the character of the level just solved.
         GetComponent<UI_Controller>().WinPage_CAR.transform.GetChild(GlobalVars.CharacterGame - 1).gameObject.SetActive(true);
-        print(GetComponent<UI_Controller>().WinPage_CAR.transform.GetChild(GlobalVars.CharacterGame - 1).gameObject.transform.name);
+        print(GetComponent<UI_Controller>().WinPage_CAR.transform.GetChild(GlobalVars.CharacterGame - 1).name);
         GetComponent<UI_Controller>().WinPage.SetActive(true);
         GetComponent<UI_Controller>().WinPage_CAR_Anim = GetComponent<UI_Controller>().WinPage.transform.GetComponent<Animator>();
         print("MoveCar" + GlobalVars.CharacterGame.ToString());

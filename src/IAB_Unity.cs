@@ -77,7 +77,7 @@ public class IAB_Unity : MonoBehaviour
         ObscuredPrefs.Save();
         GameObject.Find("GameManager").GetComponent<GameManager>().Coin = GlobalVars.CoinGame;
         GameObject.Find("GameManager").GetComponent<GameManager>().CoinFake = GlobalVars.CoinGame + 18;
-        if (GameObject.FindGameObjectWithTag("Store_Score").transform.gameObject.activeInHierarchy)
+        if (GameObject.FindGameObjectWithTag("Store_Score").activeInHierarchy)
         {
             GameObject.FindGameObjectWithTag("Store_Score").transform.GetChild(0).GetComponent<Text>().text = GlobalVars.CoinGame.ToString();
         }
