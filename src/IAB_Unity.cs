@@ -69,15 +69,15 @@ public class IAB_Unity : MonoBehaviour
         }
     }
 
-    void SetCoin(int CoinAmount)
+    void SetCoin(int IdPurchase)
     {
-        GlobalVars.CoinGame += CoinAmount;
-        Seke = CoinAmount;
+        GlobalVars.CoinGame += IdPurchase;
+        Seke = IdPurchase;
         ObscuredPrefs.SetInt("CoinGame", GlobalVars.CoinGame);
         ObscuredPrefs.Save();
         GameObject.Find("GameManager").GetComponent<GameManager>().Coin = GlobalVars.CoinGame;
         GameObject.Find("GameManager").GetComponent<GameManager>().CoinFake = GlobalVars.CoinGame + 18;
-        if (GameObject.FindGameObjectWithTag("Store_Score").activeInHierarchy)
+        if (GameObject.FindGameObjectWithTag("Store_Score").transform.gameObject.activeInHierarchy)
         {
             GameObject.FindGameObjectWithTag("Store_Score").transform.GetChild(0).GetComponent<Text>().text = GlobalVars.CoinGame.ToString();
         }
